@@ -6,10 +6,10 @@ using System.Text;
 namespace RennoFen.Retail.Printer.AutoReply
 {
     /// <summary>
-    /// Wraps one USB printer through AutoReplyPrint. Receipt printing and the cash drawer open and
-    /// close the port on each call, while the label methods draw with whatever handle is held in
-    /// the shared field. Every public method reports its outcome through the returned bool and the
-    /// message text, and exceptions are caught and turned into a false result.
+    /// Wraps one USB printer through AutoReplyPrint. Receipt printing, the cash drawer and the
+    /// label methods open the port into the shared field on each call and close it afterwards.
+    /// Every public method reports its outcome through the returned bool and the message text, and
+    /// exceptions are caught and turned into a false result.
     /// </summary>
     public class TC35Printer
     {
@@ -177,6 +177,7 @@ namespace RennoFen.Retail.Printer.AutoReply
         {
             try
             {
+                if (!OpenPortWithUSB(ref message)) { return false; }
                 int width = pageSize.Width;
                 int height = pageSize.Height;
 
@@ -202,6 +203,7 @@ namespace RennoFen.Retail.Printer.AutoReply
                 // This overload always prints a single copy. The other text overloads take a copy
                 // count.
                 var r = PrintService.CP_Label_PagePrint(uIntPtr, 1);//打印
+                ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;
             }
@@ -228,6 +230,7 @@ namespace RennoFen.Retail.Printer.AutoReply
         {
             try
             {
+                if (!OpenPortWithUSB(ref message)) { return false; }
                 int width = pageSize.Width;
                 int height = pageSize.Height;
                 PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始
@@ -245,6 +248,7 @@ namespace RennoFen.Retail.Printer.AutoReply
                 PrintService.CP_Label_DrawText(uIntPtr, 0, 270, 20, 1, shopName);//写入店铺名称
                 PrintService.CP_Label_DrawText(uIntPtr, 190, 270, 20, 1, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));//写入时间
                 var r = PrintService.CP_Label_PagePrint(uIntPtr, copies);//打印
+                ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;
             }
@@ -266,6 +270,7 @@ namespace RennoFen.Retail.Printer.AutoReply
         {
             try
             {
+                if (!OpenPortWithUSB(ref message)) { return false; }
                 int width = pageSize.Width;
                 int height = pageSize.Height;
                 PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始
@@ -275,6 +280,7 @@ namespace RennoFen.Retail.Printer.AutoReply
                 // returns false.
                 PrintService.CP_Label_DrawImageFromData(uIntPtr, 0, 0, width * 8, height * 8, data, data.Length, 1, 0);
                 var r = PrintService.CP_Label_PagePrint(uIntPtr, copies);//打印
+                ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;
             }
@@ -300,6 +306,7 @@ namespace RennoFen.Retail.Printer.AutoReply
         {
             try
             {
+                if (!OpenPortWithUSB(ref message)) { return false; }
                 int width = pageSize.Width;
                 int height = pageSize.Height;
                 PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始
@@ -317,6 +324,7 @@ namespace RennoFen.Retail.Printer.AutoReply
                 PrintService.CP_Label_DrawText(uIntPtr, 0, 220, 16, 1, shopName);//写入店铺名称
                 PrintService.CP_Label_DrawText(uIntPtr, 160, 220, 16, 1, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));//写入时间
                 var r = PrintService.CP_Label_PagePrint(uIntPtr, copies);//打印
+                ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;
             }
@@ -338,12 +346,14 @@ namespace RennoFen.Retail.Printer.AutoReply
         {
             try
             {
+                if (!OpenPortWithUSB(ref message)) { return false; }
                 int width = pageSize.Width;
                 int height = pageSize.Height;
                 PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始
                 PrintService.CP_Label_DrawBox(uIntPtr, 0, 0, width * 8, height * 8, 1, 1);//画框，默认画边框
                 PrintService.CP_Label_DrawImageFromData(uIntPtr, 0, 0, width * 8, height * 8, data, data.Length, 1, 0);
                 var r = PrintService.CP_Label_PagePrint(uIntPtr, copies);//打印
+                ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;
             }
@@ -370,6 +380,7 @@ namespace RennoFen.Retail.Printer.AutoReply
         {
             try
             {
+                if (!OpenPortWithUSB(ref message)) { return false; }
                 int width = pageSize.Width;
                 int height = pageSize.Height;
                 PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始                
@@ -384,6 +395,7 @@ namespace RennoFen.Retail.Printer.AutoReply
                 // The time starts at x = 150, so a shop name wider than that overlaps it.
                 PrintService.CP_Label_DrawText(uIntPtr, 150, 180, 8, 1, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));//写入时间
                 var r = PrintService.CP_Label_PagePrint(uIntPtr, copies);//打印
+                ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;
             }
@@ -405,12 +417,14 @@ namespace RennoFen.Retail.Printer.AutoReply
         {
             try
             {
+                if (!OpenPortWithUSB(ref message)) { return false; }
                 int width = pageSize.Width;
                 int height = pageSize.Height;
                 PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始
                 PrintService.CP_Label_DrawBox(uIntPtr, 0, 0, width * 8, height * 8, 1, 1);//画框，默认画边框
                 PrintService.CP_Label_DrawImageFromData(uIntPtr, 0, 0, width * 8, height * 8, data, data.Length, 1, 0);
                 var r = PrintService.CP_Label_PagePrint(uIntPtr, copies);//打印
+                ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;
             }
