@@ -112,9 +112,9 @@ namespace RennoFen.Retail.Printer.CaShiNo
                 CsnPrinterLibsDeclare.Pos_Reset();
 
                 CsnPrinterLibsDeclare.Pos_Align(0);
-                // Text is sent as UTF-16 bytes. Its return value is not checked, so only the cut
-                // decides the print status.
-                CsnPrinterLibsDeclare.Pos_Text(Encoding.Unicode.GetBytes(context.ToString()), 0, -2, 0, 0, 0, 0);
+                // Text is sent as zero-terminated UTF-16 bytes. Its return value is not checked, so
+                // only the cut decides the print status.
+                CsnPrinterLibsDeclare.Pos_Text(Encoding.Unicode.GetBytes(context.ToString() + "\0"), 0, -2, 0, 0, 0, 0);
                 CsnPrinterLibsDeclare.Pos_Feed_N_Line(3);
                 bool printResult = CsnPrinterLibsDeclare.Pos_FullCutPaper();
                 //关闭端口
@@ -142,10 +142,17 @@ namespace RennoFen.Retail.Printer.CaShiNo
         {
             try
             {
-                // Opens and selects no port itself.
-                bool result = CsnPrinterLibsDeclare.Pos_KiskOutDrawer(0, 20, 60);
-                message = result ? "打开钱箱成功" : "打开钱箱失败";
-                return result;
+                // Opens, selects and closes the port around the kick, as PrintText does.
+                bool result = OpenPortWithUSB(ref message);
+                if (!result)
+                    return result;
+                CsnPrinterLibsDeclare.Port_SetPort(uIntPtr);
+                bool kicked = CsnPrinterLibsDeclare.Pos_KiskOutDrawer(0, 20, 60);
+                result = ClosePortWithUSB(ref message);
+                if (!result)
+                    return result;
+                message = kicked ? "打开钱箱成功" : "打开钱箱失败";
+                return kicked;
             }
             catch (Exception ex)
             {
