@@ -2,7 +2,8 @@
  * physical printer and cannot be had here. It plays one printer attached to this machine: the file
  * named by PRINTER_STUB_DEVICE, to which every command received on the open handle appends one
  * line, "Function arg,arg,...". Unset or empty: no printer is attached. Calls return the SDK's
- * codes: 0 for success, -1 for a bad argument, -2 for a handle that is not open. */
+ * codes: 0 for success, -1 for a bad argument, -2 for a handle that is not open, -10000 when the
+ * printer takes no data (the file cannot be written, as /dev/full). */
 #include <stdarg.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -10,10 +11,11 @@
 #define SDK_SUCCESS 0
 #define PARAMERR -1
 #define NOPORT -2
+#define OTHERERR -10000
 
 static int open_handle = -1, last_handle = -1;
 
-/* Appends one line to the device file when the handle is the open one. */
+/* Appends one line to the device file when the handle is the open one and the file takes it. */
 static int put(int handle, const char *format, ...)
 {
     const char *path = getenv("PRINTER_STUB_DEVICE");
@@ -25,8 +27,7 @@ static int put(int handle, const char *format, ...)
     vfprintf(device, format, args);
     va_end(args);
     fputc('\n', device);
-    fclose(device);
-    return SDK_SUCCESS;
+    return fclose(device) == 0 ? SDK_SUCCESS : OTHERERR;
 }
 
 /* Opens the port string of the given type; a handle of 0 or more, or a negative code. */

@@ -44,6 +44,11 @@ namespace RennoFen.Retail.Printer.Tests
             Assert.Equal("打开失败", message);
             Assert.False(SprtPrinter.PrintText(null, 9600, new StringBuilder("lost"), 9, ref message));
             Assert.StartsWith("Norveza SPRT 打印服务启动异常：", message);
+
+            // A printer that takes no data: the print call fails with an error code of its own.
+            System.Environment.SetEnvironmentVariable("PRINTER_STUB_DEVICE", "/dev/full");
+            Assert.False(SprtPrinter.PrintText("COM1", 9600, new StringBuilder("lost"), 9, ref message));
+            Assert.Equal("其他错误", message);
         }
     }
 }

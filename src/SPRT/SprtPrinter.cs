@@ -15,8 +15,8 @@ namespace RennoFen.Retail.Printer.SPRT
         /// </summary>
         private static int m_hPrinter = 0;//打印机句柄 
         /// <summary>
-        /// Not reset between calls. A port name matching none of the prefixes keeps the previous
-        /// call's type, which is USB on the first call.
+        /// Set from each call's port name: COM, LPT and SP-USB prefixes, and any other name as a
+        /// network port.
         /// </summary>
         private static int m_iPortType = 2; //定义打印通讯方式串口为0 LPT为1 USB为2 网口为3
         private static int m_iBitmapType = 0;//位图打印方式 0为爱普生指令 1为etb指令
@@ -50,6 +50,10 @@ namespace RennoFen.Retail.Printer.SPRT
                 {
                     m_iPortType = 2;
                 }
+                else
+                {
+                    m_iPortType = 3;
+                }
 
                 bool flag = false;
                 string portName1 = string.Empty;
@@ -73,6 +77,7 @@ namespace RennoFen.Retail.Printer.SPRT
                         type = 1002;
                         break;
                     case 3:
+                        portName1 = portName;
                         type = 1003;
                         break;
                     default:
@@ -205,11 +210,11 @@ namespace RennoFen.Retail.Printer.SPRT
                         case (int)ErrorCode.TIMEOUT:
                             message = "超时";
                             break;
-                        // Every code not listed above counts as success, including negative ones
-                        // such as OTHERERR or DOWN_NVIMAGE_ERROR.
+                        // Any other code of 0 or more is success; a negative one, such as OTHERERR
+                        // or DOWN_NVIMAGE_ERROR, is a failure.
                         default:
-                            message = "打印成功";
-                            printResult = true;
+                            printResult = iRev >= 0;
+                            message = printResult ? "打印成功" : "其他错误";
                             break;
                     }
                 }
