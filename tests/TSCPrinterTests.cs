@@ -88,7 +88,7 @@ namespace RennoFen.Retail.Printer.Tests
         [Fact]
         public void BarcodeType_FollowsTheCode()
         {
-            foreach (var (code, type) in new[] { ("6901234567892", "EAN13"), ("012345678905", "UPCA"), ("96385074", "EAN8"), ("96385075", "UPCE"), ("PLU42", "128") })
+            foreach (var (code, type) in new[] { ("6901234567892", "EAN13"), ("012345678905", "UPCA"), ("96385074", "EAN8"), ("96385075", "UPCE"), ("A1234567", "128"), ("ITEM00000042", "128"), ("PLU42", "128") })
             {
                 Assert.Contains($"barcode 40,146,{type},90,1,0,2,2,{code}", DefaultTag("Apple", code, "9"));
             }

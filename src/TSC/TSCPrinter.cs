@@ -5,8 +5,8 @@ namespace RennoFen.Retail.Printer.TSC
 {
     /// <summary>
     /// Builds TSPL label jobs through TSCLibDeclare. Each Print method opens the port, sends one
-    /// label and closes the port. A null argument or a library error is caught and returned as
-    /// false with the exception text in message.
+    /// label and closes the port. A null argument or a library error is caught, closes the port if
+    /// it was opened, and is returned as false with the exception text in message.
     /// </summary>
     public class TSCPrinter
     {
@@ -46,9 +46,10 @@ namespace RennoFen.Retail.Printer.TSC
             string unitInfo,
             ref string message)
         {
+            int opened = 0;
             try
             {
-                TSCLibDeclare.openport(printerName);
+                opened = TSCLibDeclare.openport(printerName);
 
                 // The strike-through line has two dashes per price character plus two more. For
                 // "12.5" (length 4), the loop stops at 8 dashes (8/2 = 4) and the final append
@@ -135,6 +136,10 @@ namespace RennoFen.Retail.Printer.TSC
             }
             catch (System.Exception ex)
             {
+                if (opened == 1)
+                {
+                    TSCLibDeclare.closeport();
+                }
                 message = "打印异常："+ex.Message;
                 return false;
             }
@@ -162,9 +167,10 @@ namespace RennoFen.Retail.Printer.TSC
             string unitInfo, 
             ref string message)
         {
+            int opened = 0;
             try
             {
-                TSCLibDeclare.openport(printerName);
+                opened = TSCLibDeclare.openport(printerName);
                 // Stays empty, so the text drawn at (110, 85) prints nothing.
                 string skuInfoText = "";
                 string diagonalLine = "";
@@ -269,6 +275,10 @@ namespace RennoFen.Retail.Printer.TSC
             }
             catch (System.Exception ex)
             {
+                if (opened == 1)
+                {
+                    TSCLibDeclare.closeport();
+                }
                 message = "打印异常：" + ex.Message;
                 return false;
             }
@@ -298,9 +308,10 @@ namespace RennoFen.Retail.Printer.TSC
             string unitInfo,
             ref string message)
         {
+            int opened = 0;
             try
             {
-                TSCLibDeclare.openport(printerName);
+                opened = TSCLibDeclare.openport(printerName);
                 string diagonalLine = "";
                 for (; diagonalLine.Length / 2 < memberUnitPrice.Length;)
                 {
@@ -399,6 +410,10 @@ namespace RennoFen.Retail.Printer.TSC
             }
             catch (System.Exception ex)
             {
+                if (opened == 1)
+                {
+                    TSCLibDeclare.closeport();
+                }
                 message = "打印异常：" + ex.Message;
                 return false;
             }
@@ -429,14 +444,14 @@ namespace RennoFen.Retail.Printer.TSC
             return result;
         }
         /// <summary>
-        /// Chooses the TSPL barcode symbology from the code length: 12 gives UPCA, 13 gives EAN13,
-        /// and any other length except 8 gives Code 128. A null code throws, which the caller
-        /// catches.
+        /// Chooses the TSPL barcode symbology from the length of a code of digits: 12 gives UPCA,
+        /// 13 gives EAN13, and any other length except 8 gives Code 128, as does any code with a
+        /// character other than a digit. A null code throws, which the caller catches.
         /// </summary>
         private string GetBarcodeType(string barcode)
         {
             string type = string.Empty;
-            switch (barcode.Length)
+            switch (barcode.All(c => c >= '0' && c <= '9') ? barcode.Length : 0)
             {
                 case 8:
                     char[] chars = barcode.ToCharArray();
@@ -445,8 +460,8 @@ namespace RennoFen.Retail.Printer.TSC
                     // digit strings the check digit comes out the same. Example: "96385074" gives
                     // (9+3+5+7)*3 + (6+8+0) = 86, and (10 - 6) % 10 = 4.
                     int sum = (chars[6] + chars[4] + chars[2] + chars[0]) * 3 + (chars[5] + chars[3] + chars[1]);
-                    // An 8-character code whose last character matches the EAN-8 check digit is
-                    // printed as EAN8; any other 8-character code is sent as UPCE.
+                    // An 8-digit code whose last digit matches the EAN-8 check digit is printed as
+                    // EAN8; any other 8-digit code is sent as UPCE.
                     type = (((10 - sum % 10) % 10).ToString() == chars[7].ToString()) ? "EAN8" : "UPCE";
                     break;
                 case 12:
