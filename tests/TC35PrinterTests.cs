@@ -56,8 +56,8 @@ namespace RennoFen.Retail.Printer.Tests
             Assert.True(printer.POS_Label_PrintBarcode4EAN13With40x30mm("6901234567892", "Shop", "Apples", "1kg", "8.00", "8.00", 4, new Size(40, 30), ref message));
             Assert.Equal(Printed, message);
             Assert.Contains("CP_Label_DrawText 0,20,40,1,Fresh Oranges\nCP_Label_DrawText 0,90,20,1,净重：1kg  单价：8.00  总价：8.00\nCP_Label_DrawBarcode 80,130,67,2,90,2,0,6901234567892", Log);
-            Assert.Contains("CP_Label_PageBegin 0,0,400,280,0\nCP_Label_DrawBox 0,0,400,280,1,1\nCP_Label_DrawText 56,16,40,1,Apples", Log);
-            Assert.Contains("CP_Label_PageBegin 0,0,320,240,0\nCP_Label_DrawText 16,15,24,1,Apples", Log);
+            Assert.Contains("CP_Label_PageBegin 0,0,400,280,0\nCP_Label_DrawBox 0,0,400,280,1,1\nCP_Label_DrawText 80,16,40,1,Apples", Log);
+            Assert.Contains("CP_Label_PageBegin 0,0,320,240,0\nCP_Label_DrawText 88,15,24,1,Apples", Log);
             Assert.Equal(new[] { "CP_Label_PagePrint 2", "CP_Label_PagePrint 3", "CP_Label_PagePrint 4" }, System.Array.FindAll(Sent, line => line.StartsWith("CP_Label_PagePrint")));
         }
 

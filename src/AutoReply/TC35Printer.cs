@@ -311,10 +311,9 @@ namespace RennoFen.Retail.Printer.AutoReply
                 int height = pageSize.Height;
                 PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始
                 PrintService.CP_Label_DrawBox(uIntPtr, 0, 0, width * 8, height * 8, 1, 1);//画框，默认画边框
-                // The name is drawn at size 40, but the centring still assumes 48 units per
-                // character. A name therefore sits slightly left of true centre, and x goes
-                // negative once the name passes 8 characters on a 400-wide page.
-                PrintService.CP_Label_DrawText(uIntPtr, (width * 8 - 48 * productName.Length) / 2, 16, 40, 1, productName);//水平居中写产品名称
+                // The name is drawn at size 40, and the centring assumes 40 units per character,
+                // so x goes negative once the name passes 10 characters on a 400-wide page.
+                PrintService.CP_Label_DrawText(uIntPtr, (width * 8 - 40 * productName.Length) / 2, 16, 40, 1, productName);//水平居中写产品名称
                 PrintService.CP_Label_DrawText(uIntPtr, 0, 90, 16, 1, $"净重：{productWeight}   单价：{unitPrice}   总价：{totalAmount}");//写入产品信息 (前部分内容为左对齐）
                 // The barcode height of 75 here and 60 in the 40x30 layout shrinks the bars to fit
                 // the shorter labels. The trailing note records 70 as a reference height.
@@ -384,9 +383,9 @@ namespace RennoFen.Retail.Printer.AutoReply
                 int width = pageSize.Width;
                 int height = pageSize.Height;
                 PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始                
-                // The centring assumes 48 units per character while the text is drawn at size 24.
-                // On a 320-wide page, any name longer than 6 characters gives a negative x.
-                PrintService.CP_Label_DrawText(uIntPtr, (width * 8 - 48 * productName.Length) / 2, 15, 24, 1, productName);//水平居中写产品名称
+                // The centring assumes 24 units per character, the size the text is drawn at. On a
+                // 320-wide page, any name longer than 13 characters gives a negative x.
+                PrintService.CP_Label_DrawText(uIntPtr, (width * 8 - 24 * productName.Length) / 2, 15, 24, 1, productName);//水平居中写产品名称
                 // A text size of 8 is used on the smallest label so that weight, unit price and
                 // total fit on one line.
                 PrintService.CP_Label_DrawText(uIntPtr, 0, 48, 8, 1, $"净重：{productWeight}  单价：{unitPrice}  总价：{totalAmount}");//写入产品信息 (前部分内容为左对齐）
