@@ -77,6 +77,12 @@ namespace RennoFen.Retail.Printer
             {
                 throw ex;
             }
+            finally
+            {
+                font.Dispose();
+                brush.Dispose();
+                pen.Dispose();
+            }
         }
 
         /// <summary>
