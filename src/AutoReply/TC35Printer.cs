@@ -16,7 +16,7 @@ namespace RennoFen.Retail.Printer.AutoReply
         /// <summary>
         /// This handle is static, so every instance shares it. Zero means no port is open.
         /// </summary>
-        private static UIntPtr uIntPtr = UIntPtr.Zero;
+        private static UIntPtr printerHandle = UIntPtr.Zero;
         private static TC35Printer Instance;
         /// <summary>
         /// The single instance is created the first time it is asked for and reused after that.
@@ -46,10 +46,10 @@ namespace RennoFen.Retail.Printer.AutoReply
                 {
                     // Only the first enumerated USB device is opened. With several printers
                     // attached, the choice depends on the library's enumeration order.
-                    uIntPtr = PrintService.CP_Port_OpenUsb(usbName.Length > 0 ? usbName[0] : string.Empty, 1);
+                    printerHandle = PrintService.CP_Port_OpenUsb(usbName[0], 1);
                     // The library returns a zero handle when opening fails, so any other value
                     // counts as success.
-                    rs = System.UIntPtr.Zero != uIntPtr;
+                    rs = UIntPtr.Zero != printerHandle;
                     message = rs ? "TC35（A9）打印服务启动成功" : "TC35（A9）打印服务启动失败";
 
                     return rs;
@@ -73,10 +73,10 @@ namespace RennoFen.Retail.Printer.AutoReply
         {
             try
             {
-                PrintService.CP_Port_Close(uIntPtr);
+                PrintService.CP_Port_Close(printerHandle);
                 // The handle is reset after closing so that a stale value is not used as an open
                 // port.
-                uIntPtr = System.UIntPtr.Zero;
+                printerHandle = UIntPtr.Zero;
                 message = "TC35（A9）打印服务关闭成功";
                 return true;
             }
@@ -103,17 +103,17 @@ namespace RennoFen.Retail.Printer.AutoReply
                 rs = OpenPortWithUSB(ref message);
                 if (!rs) { return rs; }
 
-                PrintService.CP_Pos_SetMultiByteMode(uIntPtr);
-                PrintService.CP_Pos_SetMultiByteEncoding(uIntPtr, 1);
+                PrintService.CP_Pos_SetMultiByteMode(printerHandle);
+                PrintService.CP_Pos_SetMultiByteEncoding(printerHandle, 1);
                 // This sets a page area of 384 by 600, and the box and text below are placed
                 // inside it.
-                PrintService.CP_Page_SelectPageModeEx(uIntPtr, 200, 200, 0, 0, 384, 600);
-                PrintService.CP_Page_DrawBox(uIntPtr, 0, 0, 384, 600, 2, 1);
-                PrintService.CP_Page_DrawTextInUTF8(uIntPtr, 0, 0, context.ToString());
-                PrintService.CP_Page_PrintPage(uIntPtr);
+                PrintService.CP_Page_SelectPageModeEx(printerHandle, 200, 200, 0, 0, 384, 600);
+                PrintService.CP_Page_DrawBox(printerHandle, 0, 0, 384, 600, 2, 1);
+                PrintService.CP_Page_DrawTextInUTF8(printerHandle, 0, 0, context.ToString());
+                PrintService.CP_Page_PrintPage(printerHandle);
                 // The print result is taken from leaving page mode, and it is saved before closing
                 // because closing overwrites the message.
-                bool printed = 0 != PrintService.CP_Page_ExitPageMode(uIntPtr);
+                bool printed = 0 != PrintService.CP_Page_ExitPageMode(printerHandle);
 
                 rs = ClosePortWithUSB(ref message);
                 // If closing fails, the method returns false with the close message even when the
@@ -145,7 +145,7 @@ namespace RennoFen.Retail.Printer.AutoReply
 
                 // Only a return value of exactly 1 counts as the drawer opening, whereas the page
                 // print above accepts any nonzero value.
-                bool opened = 1 == PrintService.CP_Pos_KickOutDrawer(uIntPtr, 0, 100, 100);
+                bool opened = 1 == PrintService.CP_Pos_KickOutDrawer(printerHandle, 0, 100, 100);
 
                 // The port is closed even when the drawer did not open, and a close failure takes
                 // precedence over the drawer result.
@@ -183,26 +183,26 @@ namespace RennoFen.Retail.Printer.AutoReply
 
                 // The page size is multiplied by 8 to give drawing units. For example, 60 x 40
                 // becomes 480 x 320, and every position below is given in those units.
-                PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始
-                PrintService.CP_Label_DrawBox(uIntPtr, 0, 0, width * 8, height * 8, 1, 1);//画框，默认画边框
+                PrintService.CP_Label_PageBegin(printerHandle, 0, 0, width * 8, height * 8, 0);//页开始
+                PrintService.CP_Label_DrawBox(printerHandle, 0, 0, width * 8, height * 8, 1, 1);//画框，默认画边框
 
                 // The name is centred by assuming each character is 48 units wide. For example, on
                 // a 480-wide page, a 5-character name gives (480 - 240) / 2 = 120. A name longer
                 // than 10 characters makes x negative here.
-                PrintService.CP_Label_DrawText(uIntPtr, (width * 8 - 48 * productName.Length) / 2, 20, 48, 1, productName);//水平居中写产品名称
+                PrintService.CP_Label_DrawText(printerHandle, (width * 8 - 48 * productName.Length) / 2, 20, 48, 1, productName);//水平居中写产品名称
                 // Weight, unit price and total share one left-aligned line, so long values extend
                 // to the right.
-                PrintService.CP_Label_DrawText(uIntPtr, 0, 90, 20, 1, $"净重：{productWeight}   单价：{unitPrice}   总价：{totalAmount}");//写入产品信息 (前部分内容为左对齐）
+                PrintService.CP_Label_DrawText(printerHandle, 0, 90, 20, 1, $"净重：{productWeight}   单价：{unitPrice}   总价：{totalAmount}");//写入产品信息 (前部分内容为左对齐）
 
-                PrintService.CP_Label_DrawBarcode(uIntPtr, 10, 130, 73, 2, 90, 2, 0, barCode);//写入产品条码
-                PrintService.CP_Label_DrawText(uIntPtr, 0, 270, 20, 1, shopName);//写入店铺名称
+                PrintService.CP_Label_DrawBarcode(printerHandle, 10, 130, 73, 2, 90, 2, 0, barCode);//写入产品条码
+                PrintService.CP_Label_DrawText(printerHandle, 0, 270, 20, 1, shopName);//写入店铺名称
                 // The time stamp is the local time when the label is printed, not a time passed in
                 // by the caller.
-                PrintService.CP_Label_DrawText(uIntPtr, 190, 270, 20, 1, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));//写入时间
+                PrintService.CP_Label_DrawText(printerHandle, 190, 270, 20, 1, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));//写入时间
 
                 // This overload always prints a single copy. The other text overloads take a copy
                 // count.
-                var r = PrintService.CP_Label_PagePrint(uIntPtr, 1);//打印
+                var r = PrintService.CP_Label_PagePrint(printerHandle, 1);//打印
                 ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;
@@ -233,21 +233,21 @@ namespace RennoFen.Retail.Printer.AutoReply
                 if (!OpenPortWithUSB(ref message)) { return false; }
                 int width = pageSize.Width;
                 int height = pageSize.Height;
-                PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始
+                PrintService.CP_Label_PageBegin(printerHandle, 0, 0, width * 8, height * 8, 0);//页开始
                 int top = 20;
                 // Here the centring assumes 40 units per character, and a negative result is
                 // clamped to 0. For example, on a 480-wide page, 12 characters give 0, and 13
                 // characters would give -20, which is then set to 0.
                 int left = (width * 8 - 40 * productName.Length) / 2; left = left > 0 ? left : 0;
-                PrintService.CP_Label_DrawText(uIntPtr, left, top, 40, 1, productName);//水平居中写产品名称
+                PrintService.CP_Label_DrawText(printerHandle, left, top, 40, 1, productName);//水平居中写产品名称
                 // Unlike the 50x35 and 40x30 text layouts, no border box is drawn on this label.
-                PrintService.CP_Label_DrawText(uIntPtr, 0, 90, 20, 1, $"净重：{productWeight}  单价：{unitPrice}  总价：{totalAmount}");//写入产品信息 (前部分内容为左对齐）
+                PrintService.CP_Label_DrawText(printerHandle, 0, 90, 20, 1, $"净重：{productWeight}  单价：{unitPrice}  总价：{totalAmount}");//写入产品信息 (前部分内容为左对齐）
                 // The barcode starts at x = 80 so that it sits further in from the left edge than
                 // in the other layouts.
-                PrintService.CP_Label_DrawBarcode(uIntPtr, 80, 130, 67, 2, 90, 2, 0, barCode);//写入产品条码
-                PrintService.CP_Label_DrawText(uIntPtr, 0, 270, 20, 1, shopName);//写入店铺名称
-                PrintService.CP_Label_DrawText(uIntPtr, 190, 270, 20, 1, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));//写入时间
-                var r = PrintService.CP_Label_PagePrint(uIntPtr, copies);//打印
+                PrintService.CP_Label_DrawBarcode(printerHandle, 80, 130, 67, 2, 90, 2, 0, barCode);//写入产品条码
+                PrintService.CP_Label_DrawText(printerHandle, 0, 270, 20, 1, shopName);//写入店铺名称
+                PrintService.CP_Label_DrawText(printerHandle, 190, 270, 20, 1, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));//写入时间
+                var r = PrintService.CP_Label_PagePrint(printerHandle, copies);//打印
                 ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;
@@ -273,13 +273,13 @@ namespace RennoFen.Retail.Printer.AutoReply
                 if (!OpenPortWithUSB(ref message)) { return false; }
                 int width = pageSize.Width;
                 int height = pageSize.Height;
-                PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始
-                PrintService.CP_Label_DrawBox(uIntPtr, 0, 0, width * 8, height * 8, 1, 1);//画框，默认画边框
+                PrintService.CP_Label_PageBegin(printerHandle, 0, 0, width * 8, height * 8, 0);//页开始
+                PrintService.CP_Label_DrawBox(printerHandle, 0, 0, width * 8, height * 8, 1, 1);//画框，默认画边框
                 // The image is stretched over the whole page, on top of the border drawn just
                 // before it. If data is null, reading data.Length throws, and the catch block
                 // returns false.
-                PrintService.CP_Label_DrawImageFromData(uIntPtr, 0, 0, width * 8, height * 8, data, data.Length, 1, 0);
-                var r = PrintService.CP_Label_PagePrint(uIntPtr, copies);//打印
+                PrintService.CP_Label_DrawImageFromData(printerHandle, 0, 0, width * 8, height * 8, data, data.Length, 1, 0);
+                var r = PrintService.CP_Label_PagePrint(printerHandle, copies);//打印
                 ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;
@@ -309,20 +309,20 @@ namespace RennoFen.Retail.Printer.AutoReply
                 if (!OpenPortWithUSB(ref message)) { return false; }
                 int width = pageSize.Width;
                 int height = pageSize.Height;
-                PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始
-                PrintService.CP_Label_DrawBox(uIntPtr, 0, 0, width * 8, height * 8, 1, 1);//画框，默认画边框
+                PrintService.CP_Label_PageBegin(printerHandle, 0, 0, width * 8, height * 8, 0);//页开始
+                PrintService.CP_Label_DrawBox(printerHandle, 0, 0, width * 8, height * 8, 1, 1);//画框，默认画边框
                 // The name is drawn at size 40, and the centring assumes 40 units per character,
                 // so x goes negative once the name passes 10 characters on a 400-wide page.
-                PrintService.CP_Label_DrawText(uIntPtr, (width * 8 - 40 * productName.Length) / 2, 16, 40, 1, productName);//水平居中写产品名称
-                PrintService.CP_Label_DrawText(uIntPtr, 0, 90, 16, 1, $"净重：{productWeight}   单价：{unitPrice}   总价：{totalAmount}");//写入产品信息 (前部分内容为左对齐）
+                PrintService.CP_Label_DrawText(printerHandle, (width * 8 - 40 * productName.Length) / 2, 16, 40, 1, productName);//水平居中写产品名称
+                PrintService.CP_Label_DrawText(printerHandle, 0, 90, 16, 1, $"净重：{productWeight}   单价：{unitPrice}   总价：{totalAmount}");//写入产品信息 (前部分内容为左对齐）
                 // The barcode height of 75 here and 60 in the 40x30 layout shrinks the bars to fit
                 // the shorter labels. The trailing note records 70 as a reference height.
-                PrintService.CP_Label_DrawBarcode(uIntPtr, 66, 130, 67, 2, 75, 2, 0, barCode);//写入产品条码，参考值70
+                PrintService.CP_Label_DrawBarcode(printerHandle, 66, 130, 67, 2, 75, 2, 0, barCode);//写入产品条码，参考值70
                 // The shop name and the time share the bottom line. If the shop name runs past x =
                 // 160, it overlaps the time.
-                PrintService.CP_Label_DrawText(uIntPtr, 0, 220, 16, 1, shopName);//写入店铺名称
-                PrintService.CP_Label_DrawText(uIntPtr, 160, 220, 16, 1, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));//写入时间
-                var r = PrintService.CP_Label_PagePrint(uIntPtr, copies);//打印
+                PrintService.CP_Label_DrawText(printerHandle, 0, 220, 16, 1, shopName);//写入店铺名称
+                PrintService.CP_Label_DrawText(printerHandle, 160, 220, 16, 1, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));//写入时间
+                var r = PrintService.CP_Label_PagePrint(printerHandle, copies);//打印
                 ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;
@@ -348,10 +348,10 @@ namespace RennoFen.Retail.Printer.AutoReply
                 if (!OpenPortWithUSB(ref message)) { return false; }
                 int width = pageSize.Width;
                 int height = pageSize.Height;
-                PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始
-                PrintService.CP_Label_DrawBox(uIntPtr, 0, 0, width * 8, height * 8, 1, 1);//画框，默认画边框
-                PrintService.CP_Label_DrawImageFromData(uIntPtr, 0, 0, width * 8, height * 8, data, data.Length, 1, 0);
-                var r = PrintService.CP_Label_PagePrint(uIntPtr, copies);//打印
+                PrintService.CP_Label_PageBegin(printerHandle, 0, 0, width * 8, height * 8, 0);//页开始
+                PrintService.CP_Label_DrawBox(printerHandle, 0, 0, width * 8, height * 8, 1, 1);//画框，默认画边框
+                PrintService.CP_Label_DrawImageFromData(printerHandle, 0, 0, width * 8, height * 8, data, data.Length, 1, 0);
+                var r = PrintService.CP_Label_PagePrint(printerHandle, copies);//打印
                 ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;
@@ -382,18 +382,18 @@ namespace RennoFen.Retail.Printer.AutoReply
                 if (!OpenPortWithUSB(ref message)) { return false; }
                 int width = pageSize.Width;
                 int height = pageSize.Height;
-                PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始                
+                PrintService.CP_Label_PageBegin(printerHandle, 0, 0, width * 8, height * 8, 0);//页开始                
                 // The centring assumes 24 units per character, the size the text is drawn at. On a
                 // 320-wide page, any name longer than 13 characters gives a negative x.
-                PrintService.CP_Label_DrawText(uIntPtr, (width * 8 - 24 * productName.Length) / 2, 15, 24, 1, productName);//水平居中写产品名称
+                PrintService.CP_Label_DrawText(printerHandle, (width * 8 - 24 * productName.Length) / 2, 15, 24, 1, productName);//水平居中写产品名称
                 // A text size of 8 is used on the smallest label so that weight, unit price and
                 // total fit on one line.
-                PrintService.CP_Label_DrawText(uIntPtr, 0, 48, 8, 1, $"净重：{productWeight}  单价：{unitPrice}  总价：{totalAmount}");//写入产品信息 (前部分内容为左对齐）
-                PrintService.CP_Label_DrawBarcode(uIntPtr, 32, 80, 67, 2, 60, 2, 0, barCode);//写入产品条码，参考值70
-                PrintService.CP_Label_DrawText(uIntPtr, 0, 180, 8, 1, shopName);//写入店铺名称
+                PrintService.CP_Label_DrawText(printerHandle, 0, 48, 8, 1, $"净重：{productWeight}  单价：{unitPrice}  总价：{totalAmount}");//写入产品信息 (前部分内容为左对齐）
+                PrintService.CP_Label_DrawBarcode(printerHandle, 32, 80, 67, 2, 60, 2, 0, barCode);//写入产品条码，参考值70
+                PrintService.CP_Label_DrawText(printerHandle, 0, 180, 8, 1, shopName);//写入店铺名称
                 // The time starts at x = 150, so a shop name wider than that overlaps it.
-                PrintService.CP_Label_DrawText(uIntPtr, 150, 180, 8, 1, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));//写入时间
-                var r = PrintService.CP_Label_PagePrint(uIntPtr, copies);//打印
+                PrintService.CP_Label_DrawText(printerHandle, 150, 180, 8, 1, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));//写入时间
+                var r = PrintService.CP_Label_PagePrint(printerHandle, copies);//打印
                 ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;
@@ -419,10 +419,10 @@ namespace RennoFen.Retail.Printer.AutoReply
                 if (!OpenPortWithUSB(ref message)) { return false; }
                 int width = pageSize.Width;
                 int height = pageSize.Height;
-                PrintService.CP_Label_PageBegin(uIntPtr, 0, 0, width * 8, height * 8, 0);//页开始
-                PrintService.CP_Label_DrawBox(uIntPtr, 0, 0, width * 8, height * 8, 1, 1);//画框，默认画边框
-                PrintService.CP_Label_DrawImageFromData(uIntPtr, 0, 0, width * 8, height * 8, data, data.Length, 1, 0);
-                var r = PrintService.CP_Label_PagePrint(uIntPtr, copies);//打印
+                PrintService.CP_Label_PageBegin(printerHandle, 0, 0, width * 8, height * 8, 0);//页开始
+                PrintService.CP_Label_DrawBox(printerHandle, 0, 0, width * 8, height * 8, 1, 1);//画框，默认画边框
+                PrintService.CP_Label_DrawImageFromData(printerHandle, 0, 0, width * 8, height * 8, data, data.Length, 1, 0);
+                var r = PrintService.CP_Label_PagePrint(printerHandle, copies);//打印
                 ClosePortWithUSB(ref message);
                 message = r != 0 ? $"TC35（A9）打印成功" : $"TC35（A9）打印失败";
                 return r != 0;

@@ -10,7 +10,7 @@ namespace RennoFen.Retail.Printer.CaShiNo
     public class CsnPrinter
     {
         private static CsnPrinter Instance;
-        private static int uIntPtr;
+        private static int printerHandle;
 
         /// <summary>
         /// 获取Csn打印对象
@@ -46,8 +46,8 @@ namespace RennoFen.Retail.Printer.CaShiNo
                     {
                         // Only the first enumerated printer is opened. A handle of 0 means the
                         // open failed.
-                        uIntPtr = CsnPrinterLibsDeclare.Port_OpenUSBIO(printers.Length > 0 ? printers[0] : string.Empty);
-                        result = uIntPtr != 0 ? true : false;
+                        printerHandle = CsnPrinterLibsDeclare.Port_OpenUSBIO(printers[0]);
+                        result = printerHandle != 0;
                         message = result ? "Csn打印服务启动成功" : "Csn打印服务启动失败";
                         return result;
                     }
@@ -77,7 +77,7 @@ namespace RennoFen.Retail.Printer.CaShiNo
         {
             try
             {
-                CsnPrinterLibsDeclare.Port_ClosePort(uIntPtr);
+                CsnPrinterLibsDeclare.Port_ClosePort(printerHandle);
                 // Reports success whenever Port_ClosePort does not throw.
                 message = "Csn打印服务关闭成功";
 
@@ -108,7 +108,7 @@ namespace RennoFen.Retail.Printer.CaShiNo
 
                 // The Pos_ calls take no handle, so the opened port must be selected first.
                 // Pos_Reset then clears settings left by an earlier job.
-                CsnPrinterLibsDeclare.Port_SetPort(uIntPtr);
+                CsnPrinterLibsDeclare.Port_SetPort(printerHandle);
                 CsnPrinterLibsDeclare.Pos_Reset();
 
                 CsnPrinterLibsDeclare.Pos_Align(0);
@@ -146,7 +146,7 @@ namespace RennoFen.Retail.Printer.CaShiNo
                 bool result = OpenPortWithUSB(ref message);
                 if (!result)
                     return result;
-                CsnPrinterLibsDeclare.Port_SetPort(uIntPtr);
+                CsnPrinterLibsDeclare.Port_SetPort(printerHandle);
                 bool kicked = CsnPrinterLibsDeclare.Pos_KiskOutDrawer(0, 20, 60);
                 result = ClosePortWithUSB(ref message);
                 if (!result)
