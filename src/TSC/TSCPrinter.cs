@@ -55,12 +55,12 @@ namespace RennoFen.Retail.Printer.TSC
                 // "12.5" (length 4), the loop stops at 8 dashes (8/2 = 4) and the final append
                 // makes 10. It is drawn at x=520, just left of the price at 530, so it covers the
                 // whole figure.
-                string diagonalLine = "";
-                for (; diagonalLine.Length / 2 < marketPrice.Length;)
+                string strikeThroughLine = "";
+                for (; strikeThroughLine.Length / 2 < marketPrice.Length;)
                 {
-                    diagonalLine += "--";
+                    strikeThroughLine += "--";
                 }
-                diagonalLine += "--";
+                strikeThroughLine += "--";
 
                 /* Start TSPL script */
                 TSCLibDeclare.setup("90", "38", "4", "15", "1", "35", "0"); /*Setup the media size and sensor type info*/
@@ -90,7 +90,7 @@ namespace RennoFen.Retail.Printer.TSC
                 TSCLibDeclare.windowsfont(344, 215 , 24, 0, 0, 0, "ARIAL", unitInfo);
                 
                 TSCLibDeclare.windowsfont(530, 90, 36, 0, 0, 0, "ARIAL", marketPrice);
-                TSCLibDeclare.windowsfont(520, 90 , 36, 0, 2, 0, "ARIAL", diagonalLine);
+                TSCLibDeclare.windowsfont(520, 90 , 36, 0, 2, 0, "ARIAL", strikeThroughLine);
 
                 // The font shrinks as the price text gets longer. A '.' is narrow, so a price
                 // containing one keeps the size used for the next shorter length. An empty string
@@ -173,12 +173,12 @@ namespace RennoFen.Retail.Printer.TSC
                 opened = TSCLibDeclare.openport(printerName);
                 // Stays empty, so the text drawn at (110, 85) prints nothing.
                 string skuInfoText = "";
-                string diagonalLine = "";
-                for (; diagonalLine.Length / 2 < memberUnitPrice.Length;)
+                string strikeThroughLine = "";
+                for (; strikeThroughLine.Length / 2 < memberUnitPrice.Length;)
                 {
-                    diagonalLine += "--";
+                    strikeThroughLine += "--";
                 }
-                diagonalLine += "--";
+                strikeThroughLine += "--";
 
                 /* Start TSPL script */
                 TSCLibDeclare.setup("80", "38", "4", "15", "1", "35", "0"); /*Setup the media size and sensor type info*/
@@ -312,12 +312,12 @@ namespace RennoFen.Retail.Printer.TSC
             try
             {
                 opened = TSCLibDeclare.openport(printerName);
-                string diagonalLine = "";
-                for (; diagonalLine.Length / 2 < memberUnitPrice.Length;)
+                string strikeThroughLine = "";
+                for (; strikeThroughLine.Length / 2 < memberUnitPrice.Length;)
                 {
-                    diagonalLine += "--";
+                    strikeThroughLine += "--";
                 }
-                diagonalLine += "--";
+                strikeThroughLine += "--";
 
                 /* Start TSPL script */
                 TSCLibDeclare.setup("90", "38", "4", "15", "1", "35", "0"); /*Setup the media size and sensor type info*/
@@ -434,7 +434,7 @@ namespace RennoFen.Retail.Printer.TSC
                 foreach (char c in charList)
                 {
                     //Unicode编码中汉字所占区域
-                    if ((int)c >= 0x4e00 && (int)c <= 0x9fbb)
+                    if (c >= 0x4e00 && c <= 0x9fbb)
                     {
                         result = true;
                         break;
