@@ -67,8 +67,6 @@ namespace RennoFen.Retail.Printer
         {
             Font font = new Font("宋体", 9f, FontStyle.Regular);
             Brush brush = new SolidBrush(Color.Black);
-
-            Pen pen = new Pen(Color.Black);
             try
             {
                 e.Graphics.DrawString(this.printContext.ToString(), font, brush, new Point(20, 31));
@@ -81,7 +79,6 @@ namespace RennoFen.Retail.Printer
             {
                 font.Dispose();
                 brush.Dispose();
-                pen.Dispose();
             }
         }
 
