@@ -134,10 +134,10 @@ namespace RennoFen.Retail.Printer.YKPos
                 this.OpenDevice();
                 // Only a return of exactly 0 counts as success. The device is closed whichever way
                 // the result goes.
-                bool b = YKPosDllDeclare.YkSetCashBoxDriveMode(0,150,250) == 0;
+                bool opened = YKPosDllDeclare.YkSetCashBoxDriveMode(0,150,250) == 0;
                 this.CloseDevice();
-                message = b ? "打开钱箱成功" : "打开钱箱失败";
-                return b;
+                message = opened ? "打开钱箱成功" : "打开钱箱失败";
+                return opened;
             }
             catch (System.Exception ex)
             {
